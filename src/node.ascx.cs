@@ -161,7 +161,7 @@ public class Configuration_Repeater : System.Web.UI.UserControl
             sNodeID = String.Format("{0:X4}", intNodeID);
             if (sNodeID.Substring(sNodeID.Length - 1, 1) == "0")
             {
-                sNodeID = String.Format("{0:X4}", intNodeID + 1);
+                sNodeID = String.Format("{0:X4}", ++intNodeID);
             }
             txtNodeID.Text = sNodeID;
         }
@@ -170,7 +170,7 @@ public class Configuration_Repeater : System.Web.UI.UserControl
             sNodeID = String.Format("{0:X4}", intNodeID);
             if (sNodeID.Substring(sNodeID.Length - 1, 1) == "0")
             {
-                sNodeID = String.Format("{0:X4}", intNodeID + 1);
+                sNodeID = String.Format("{0:X4}", ++intNodeID);
             }
             txtNodeID.Text = sNodeID;
         }
@@ -299,8 +299,9 @@ public class Configuration_Repeater : System.Web.UI.UserControl
     }
     protected void btnCancel_Click(object sender, EventArgs e)
     {
-        // GetNextNodeID already clears the name and location boxes. Cancel leaves the ID read-only
-        // state and the dropdown as they were.
+        // GetNextNodeID already clears the name and location boxes. Cancel unlocks the ID box and
+        // leaves the dropdown as it was.
+        txtNodeID.ReadOnly = false;
         GetNextNodeID();
         txtNodeName.Text = "";
         txtLocation.Text = "";

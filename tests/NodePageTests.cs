@@ -84,11 +84,12 @@ public class NodePageTests
         }
         SignIn("9");
         Assert.Equal("0101", Value("txtNodeID"));
-        Assert.Equal("256", Value("txtBacnetID"));
+        Assert.Equal("257", Value("txtBacnetID"));
 
         Add("010F", "Last", "0");
         SignIn("9");
         Assert.Equal("0111", Value("txtNodeID"));
+        Assert.Equal("273", Value("txtBacnetID"));
     }
 
     [Fact]
