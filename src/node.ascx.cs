@@ -53,7 +53,7 @@ public class Configuration_Repeater : System.Web.UI.UserControl
 
         Int32 iMinId = Int32.Parse(System.Configuration.ConfigurationManager.AppSettings["NodeStartID"].ToString());
         Int32 iMaxId = Int32.Parse(System.Configuration.ConfigurationManager.AppSettings["NodeEndID"].ToString());
-        int temp = 0;
+        int intNodeType = 0;
         try
         {
             if (txtNodeID.Text.Trim() != "" && txtNodeName.Text.Trim() != "" && Int32.TryParse(txtNodeID.Text, System.Globalization.NumberStyles.HexNumber, System.Globalization.NumberFormatInfo.CurrentInfo, out intNodeID))
@@ -63,7 +63,7 @@ public class Configuration_Repeater : System.Web.UI.UserControl
                 // read as decimal while the ID is typed in hex, so "01A3" is compared as 419.
                 if ((intNodeID < iMaxId) && (intNodeID >= iMinId))
                 {
-                    temp = System.Int32.Parse(NodeType_DropDownList.SelectedValue);
+                    intNodeType = System.Int32.Parse(NodeType_DropDownList.SelectedValue);
                     // The check runs on the typed hex text, not on the number, so "0120" is
                     // rejected while "0121" passes.
                     if (txtNodeID.Text.Substring(txtNodeID.Text.Length - 1, 1) != "0") //DTS 644
@@ -72,7 +72,7 @@ public class Configuration_Repeater : System.Web.UI.UserControl
                         {
                             // The fifth argument is false for a new node. The update branch passes
                             // true.
-                            if (objBusinessLayer.AddNode(intNodeID, intMode, txtNodeName.Text, txtLocation.Text, false, txtBacnetID.Text, "0", Session["UserID"].ToString(), temp))
+                            if (objBusinessLayer.AddNode(intNodeID, intMode, txtNodeName.Text, txtLocation.Text, false, txtBacnetID.Text, "0", Session["UserID"].ToString(), intNodeType))
                             {
                                 boolStatus = true;
                             }
@@ -84,7 +84,7 @@ public class Configuration_Repeater : System.Web.UI.UserControl
                         }
                         else if (btnAdd.Text == "Update")
                         {
-                            boolStatus = objBusinessLayer.AddNode(intNodeID, intMode, txtNodeName.Text, txtLocation.Text, true, txtBacnetID.Text, "0", Session["UserID"].ToString(), temp);
+                            boolStatus = objBusinessLayer.AddNode(intNodeID, intMode, txtNodeName.Text, txtLocation.Text, true, txtBacnetID.Text, "0", Session["UserID"].ToString(), intNodeType);
                             if (boolStatus == false) strErrorMsg = objBusinessLayer.ErrorMessage;
                         }
                     }
