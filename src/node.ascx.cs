@@ -180,7 +180,7 @@ public class Configuration_Repeater : System.Web.UI.UserControl
 
     protected void gvNodes_RowDataBound(object sender, GridViewRowEventArgs e)
     {
-            string sBacNodeID = "";
+            string sNodeID = "";
             if (Session["TempUnitF"].ToString() == "0")
             {
             }
@@ -190,9 +190,9 @@ public class Configuration_Repeater : System.Web.UI.UserControl
             {
                 // The hex form keeps the confirm prompt consistent with how IDs are typed in the
                 // form.
-                sBacNodeID = String.Format("{0:X4}", DataBinder.Eval(e.Row.DataItem, "NodeID"));
+                sNodeID = String.Format("{0:X4}", DataBinder.Eval(e.Row.DataItem, "NodeID"));
                 ImageButton btnDelete1 = (ImageButton)e.Row.FindControl("btnDelete");
-                btnDelete1.Attributes.Add("onclick", "javascript:return confirm('This will delete the entire data associated to Node " + sBacNodeID + ". Are you sure you want to delete this record? ')");
+                btnDelete1.Attributes.Add("onclick", "javascript:return confirm('This will delete the entire data associated to Node " + sNodeID + ". Are you sure you want to delete this record? ')");
 
                 //Hide delete button if the login user is not Admin.
                 if (Session["SecurityLevel"].ToString() != "9")
@@ -205,8 +205,8 @@ public class Configuration_Repeater : System.Web.UI.UserControl
                 GridViewRow row = e.Row;
                 // IsDeadband is a bool, which X4 cannot format, so it renders as "True" or "False"
                 // and the string compare works.
-                string nodeValue = String.Format("{0:X4}", DataBinder.Eval(e.Row.DataItem, "IsDeadband"));
-                if (nodeValue == "True")
+                string sIsDeadband = String.Format("{0:X4}", DataBinder.Eval(e.Row.DataItem, "IsDeadband"));
+                if (sIsDeadband == "True")
                 {
                     // Cell 7 must stay the node type column, because gvNodes_SelectedIndexChanged
                     // reads it back to set the dropdown.
