@@ -202,7 +202,6 @@ public class Configuration_Repeater : System.Web.UI.UserControl
                 }
 
                 //Added to display Node Type 
-                GridViewRow row = e.Row;
                 // IsDeadband is a bool, which X4 cannot format, so it renders as "True" or "False"
                 // and the string compare works.
                 string sIsDeadband = String.Format("{0:X4}", DataBinder.Eval(e.Row.DataItem, "IsDeadband"));
@@ -210,11 +209,11 @@ public class Configuration_Repeater : System.Web.UI.UserControl
                 {
                     // Cell 7 must stay the node type column, because gvNodes_SelectedIndexChanged
                     // reads it back to set the dropdown.
-                    row.Cells[7].Text = "Deadband";
+                    e.Row.Cells[7].Text = "Deadband";
                 }
                 else
                 {
-                    row.Cells[7].Text = "Conventional";
+                    e.Row.Cells[7].Text = "Conventional";
                 }
             }
     }
